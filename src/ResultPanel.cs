@@ -1,0 +1,4 @@
+/// <summary>
+/// The event definition for a completed result panel.
+/// </summary>
+public delegate void OnResultPanelCompletedEvent();
