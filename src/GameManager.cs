@@ -60,11 +60,17 @@ public class GameManager : MonoBehaviour {
 
 		// The game service, payment and share modules are added as components here, so they exist
 		// before Start and before any share call.
-		gameCenter = gameObject.AddComponent<AndroidPlayServiceManager> ();
+		// iOS reaches Game Center; every other platform reaches Play Games. Payment stays Android's.
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
+			gameCenter = gameObject.AddComponent<iOSGameCenterManager> ();
+			socialShare = gameObject.AddComponent<iOSSocialShare>();
+		} else {
+			gameCenter = gameObject.AddComponent<AndroidPlayServiceManager> ();
+			socialShare = gameObject.AddComponent<AndroidSocialShare>();
+		}
 
 		paymentManager = gameObject.AddComponent<AndroidPaymentManager>();
 
-		socialShare = gameObject.AddComponent<AndroidSocialShare>();
 		// The share module reports results only through these callbacks. Each one must hide the
 		// wait panel that the matching Share call opened.
 		socialShare.onFacebookPostFaildCallback = OnFacebookPostFaild;
@@ -96,6 +102,7 @@ public class GameManager : MonoBehaviour {
 		// Saved data is loaded before the music and sound flags are applied, because both read
 		// gameData.
 		LoadGameData ();
+		uiController.DoCoinChange();
 
 		SetEnableMusic (gameData.enableMusic);
 		SetEnableSound (gameData.enableSound);
@@ -673,12 +680,16 @@ public class GameManager : MonoBehaviour {
 	/// 结算当局玩法的结果，将结果保存到数据中
 	/// </summary>
 	public void saveRoundData() {
-		// Round settlement, using integer division. For example, score 1234, maxCombo 47 and 50
-		// picked-up coins give 123 + 4 + 50 = 177 coins.
-		var scoreCoinValue = score/10;
-		var comboCoinValue = maxCombo/10;
+		// Round settlement, as the game-over panel shows it: score and combo over their upgrade
+		// values, truncated, plus the picked-up coins, all doubled once double coins are unlocked.
+		// For example, score 1234, maxCombo 47 and 50 picked-up coins at values 10 give
+		// 123 + 4 + 50 = 177 coins.
+		var scoreCoinValue = (int)(score / GetScoreToCoinLevelValue());
+		var comboCoinValue = (int)(maxCombo / GetComboToCoinLevelValue());
 		var totalCoin = pickupCoin + scoreCoinValue + comboCoinValue;
-		gameData.coin += totalCoin;
+		if (gameData.isCoinDouble)
+			totalCoin *= 2;
+		SetCoin (gameData.coin + totalCoin);
 		
 		// A leaderboard report is sent only when the stored best is beaten.
 		if(score > gameData.highestScore) {
@@ -708,10 +719,8 @@ public class GameManager : MonoBehaviour {
 	public void ContinuePlay() {
 		// The price depends on continueTimes before the increment below, and the balance is
 		// clamped so it never goes below 0.
-		gameData.coin -= GetContinueCoin ();
-		if (gameData.coin < 0)
-			gameData.coin = 0;
-		bulletNumber = 10;
+		SetCoin (Mathf.Max (gameData.coin - GetContinueCoin (), 0));
+		setBulletNumber (10);
 		continueTimes++;
 	}
 

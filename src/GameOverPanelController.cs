@@ -51,6 +51,7 @@ public class GameOverPanelController : MonoBehaviour
 	private Sequence mSeq;
 
 	private bool isNewHighScore;
+	private bool isNewMaxCombo;
 
 	// Use this for initialization
 	void Start ()
@@ -197,11 +198,12 @@ public class GameOverPanelController : MonoBehaviour
 		} else {
 			totalEarendCoinValue.text = string.Format ("{0:N0}", totalEarendCoin);
 		}
-		coinBoxLabel.text = string.Format ("{0:N0}", GameManager.Instance.gameData.coin + totalEarendCoin);
 		// Strictly greater, so equalling the record does not count as new. This is evaluated
 		// before saveRoundData runs.
 		isNewHighScore = GameManager.Instance.score > GameManager.Instance.gameData.highestScore;
+		isNewMaxCombo = GameManager.Instance.maxCombo > GameManager.Instance.gameData.highestCombo;
 		GameManager.Instance.saveRoundData ();
+		coinBoxLabel.text = string.Format ("{0:N0}", GameManager.Instance.gameData.coin);
 	}
 
 	/// <summary>
@@ -250,10 +252,10 @@ public class GameOverPanelController : MonoBehaviour
 			DoPunchAnimator (newRecordSprite.gameObject, mSeq, aniTime2);
 		}
 
-		DoAnimatorWithHighestValue (highestScore, mSeq, aniTime1, GameManager.Instance.score > GameManager.Instance.gameData.highestScore);
+		DoAnimatorWithHighestValue (highestScore, mSeq, aniTime1, isNewHighScore);
 
 		DoAnimatorWithValueCoin (combo, mSeq, aniTime1);
-		DoAnimatorWithHighestValue (maxCombo, mSeq, aniTime1, GameManager.Instance.maxCombo > GameManager.Instance.gameData.highestCombo);
+		DoAnimatorWithHighestValue (maxCombo, mSeq, aniTime1, isNewMaxCombo);
 
 		DoPunchAnimator (pickUpCoin, mSeq, aniTime1);
 

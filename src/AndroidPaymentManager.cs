@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing, like iOSSocialShare.
+/// </summary>
+public class AndroidPaymentManager : PaymentManagerBase {
+
+}
