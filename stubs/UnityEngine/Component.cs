@@ -37,7 +37,7 @@ namespace UnityEngine {
 				}
 				enabledFlag = value;
 				MonoBehaviour mb = this as MonoBehaviour;
-				if (mb != null && mb.awoken && !destroyed && owner.activeInHierarchy) {
+				if (mb != null && mb.awoken && !destroyed && owner != null && owner.activeInHierarchy) {
 					ScriptCalls.Lifecycle(mb, value ? "OnEnable" : "OnDisable");
 				}
 			}

@@ -213,7 +213,7 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public float volume { get; set; } = 1f;
 		public AudioClip clip { get; set; }
-		public List<AudioClip> played = new List<AudioClip>();
+		[NonSerialized] public List<AudioClip> played = new List<AudioClip>();
 
 		public void Play() { Record(clip); }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { Record(clip); }

@@ -249,12 +249,20 @@ namespace UnityEngine {
 
 		static void Triggers() {
 			List<Collider2D> live = EngineHost.colliders.FindAll(c => c.Usable);
+			Bounds[] box = new Bounds[live.Count];
+			bool[] hasBody = new bool[live.Count];
+			for (int i = 0; i < live.Count; i++) {
+				box[i] = live[i].bounds;
+				hasBody[i] = live[i].attachedRigidbody != null;
+			}
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>(new PairComparer());
 			for (int i = 0; i < live.Count; i++) {
 				for (int j = i + 1; j < live.Count; j++) {
 					Collider2D a = live[i], b = live[j];
-					if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject
-						&& (a.attachedRigidbody != null || b.attachedRigidbody != null) && a.Overlaps(b)) {
+					Bounds p = box[i], q = box[j];
+					if ((a.isTrigger || b.isTrigger) && (hasBody[i] || hasBody[j])
+						&& p.min.x <= q.max.x && q.min.x <= p.max.x && p.min.y <= q.max.y && q.min.y <= p.max.y
+						&& !ReferenceEquals(a.gameObject, b.gameObject) && a.Overlaps(b)) {
 						now.Add((a, b));
 					}
 				}

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Texture2D with a real PNG encoder. Not Unity's code.
 using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -45,8 +46,8 @@ namespace UnityEngine {
 			MemoryStream png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
 			byte[] header = new byte[13];
-			PutInt(header, 0, width);
-			PutInt(header, 4, height);
+			BinaryPrimitives.WriteInt32BigEndian(header, width);
+			BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
 			header[8] = 8;
 			header[9] = 6;
 			Chunk(png, "IHDR", header);
@@ -57,22 +58,15 @@ namespace UnityEngine {
 
 		static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
 
-		static void PutInt(byte[] b, int at, int v) {
-			b[at] = (byte)(v >> 24);
-			b[at + 1] = (byte)(v >> 16);
-			b[at + 2] = (byte)(v >> 8);
-			b[at + 3] = (byte)v;
-		}
-
 		static void Chunk(Stream s, string type, byte[] data) {
 			byte[] body = new byte[4 + data.Length];
 			Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
 			Array.Copy(data, 0, body, 4, data.Length);
 			byte[] word = new byte[4];
-			PutInt(word, 0, data.Length);
+			BinaryPrimitives.WriteInt32BigEndian(word, data.Length);
 			s.Write(word, 0, 4);
 			s.Write(body, 0, body.Length);
-			PutInt(word, 0, (int)Crc32(body));
+			BinaryPrimitives.WriteUInt32BigEndian(word, Crc32(body));
 			s.Write(word, 0, 4);
 		}
 

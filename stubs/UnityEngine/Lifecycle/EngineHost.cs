@@ -220,59 +220,39 @@ namespace UnityEngine {
 			if (o.destroyed) {
 				return;
 			}
-			GameObject go = o as GameObject;
-			Component comp = o as Component;
-			if (go != null) {
-				List<GameObject> all = new List<GameObject>();
-				CollectAll(go, all);
-				List<MonoBehaviour> mbs = new List<MonoBehaviour>();
-				foreach (GameObject g in all) {
-					foreach (Component c in g.components) {
-						if (c is MonoBehaviour) {
-							mbs.Add((MonoBehaviour)c);
-						}
-					}
-				}
-				foreach (MonoBehaviour mb in mbs) {
-					if (mb.awoken && mb.enabledFlag && !mb.destroyed && mb.owner.activeInHierarchy) {
-						ScriptCalls.Lifecycle(mb, "OnDisable");
-					}
-				}
-				foreach (MonoBehaviour mb in mbs) {
-					if (mb.awoken && !mb.destroyed) {
-						ScriptCalls.Lifecycle(mb, "OnDestroy");
-					}
-				}
-				go.transform.Attach(null);
-				foreach (GameObject g in all) {
-					g.destroyed = true;
-					foreach (Component c in g.components) {
-						c.destroyed = true;
-					}
-				}
-				foreach (MonoBehaviour mb in mbs) {
-					StopCoroutines(mb);
-				}
-			} else if (comp != null) {
-				if (comp is Transform) {
-					Debug.LogError("Destroying the Transform component is not allowed; destroy the GameObject instead.");
-					return;
-				}
-				MonoBehaviour mb = comp as MonoBehaviour;
-				if (mb != null) {
-					if (mb.awoken && mb.enabledFlag && mb.owner.activeInHierarchy) {
-						ScriptCalls.Lifecycle(mb, "OnDisable");
-					}
-					if (mb.awoken) {
-						ScriptCalls.Lifecycle(mb, "OnDestroy");
-					}
-					StopCoroutines(mb);
-				}
-				comp.owner.components.Remove(comp);
-				comp.destroyed = true;
-			} else {
-				o.destroyed = true;
+			if (o is Transform) {
+				Debug.LogError("Destroying the Transform component is not allowed; destroy the GameObject instead.");
+				return;
 			}
+			GameObject go = o as GameObject;
+			List<GameObject> all = new List<GameObject>();
+			List<Component> comps = new List<Component>();
+			if (go != null) {
+				CollectAll(go, all);
+				all.ForEach(g => comps.AddRange(g.components));
+			} else if (o is Component) {
+				comps.Add((Component)o);
+			}
+			List<MonoBehaviour> mbs = comps.FindAll(c => c is MonoBehaviour).ConvertAll(c => (MonoBehaviour)c);
+			foreach (MonoBehaviour mb in mbs) {
+				if (mb.awoken && mb.enabledFlag && !mb.destroyed && mb.owner.activeInHierarchy) {
+					ScriptCalls.Lifecycle(mb, "OnDisable");
+				}
+			}
+			foreach (MonoBehaviour mb in mbs) {
+				if (mb.awoken && !mb.destroyed) {
+					ScriptCalls.Lifecycle(mb, "OnDestroy");
+				}
+			}
+			if (go != null) {
+				go.transform.Attach(null);
+			} else if (o is Component) {
+				((Component)o).owner.components.Remove((Component)o);
+			}
+			o.destroyed = true;
+			all.ForEach(g => g.destroyed = true);
+			comps.ForEach(c => c.destroyed = true);
+			mbs.ForEach(StopCoroutines);
 		}
 
 		static void Purge() {
