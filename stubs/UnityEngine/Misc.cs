@@ -120,8 +120,13 @@ namespace UnityEngine {
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
 
 	public static class Application {
-		public static string persistentDataPath { get; set; } =
-			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityPlayer");
+		static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityPlayer");
+
+		/// <summary>The folder exists, as on a device.</summary>
+		public static string persistentDataPath {
+			get { Directory.CreateDirectory(dataPath); return dataPath; }
+			set { dataPath = value; }
+		}
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static int targetFrameRate { get; set; } = -1;
 	}
@@ -172,7 +177,6 @@ namespace UnityEngine {
 
 		public static void Save() {
 			Dictionary<string, string> v = Values;
-			Directory.CreateDirectory(Application.persistentDataPath);
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, string> p in v) {
 				sb.Append(Escape(p.Key)).Append('=').Append(Escape(p.Value)).Append('\n');
