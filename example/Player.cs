@@ -51,7 +51,7 @@ public static class Player {
 	public static DropItemBase GroundedItem (string name) {
 		foreach (GameObject go in GameObject.FindGameObjectsWithTag ("DropItem")) {
 			DropItemBase item = go.GetComponent<DropItemBase> ();
-			if (go.name == name + "(Clone)" && item.CanPickup () && Mathf.Abs (go.transform.position.x) < 2.6f) {
+			if (go.name == name + "(Clone)" && item.CanPickup () && go.transform.position.y < -3.5f && Mathf.Abs (go.transform.position.x) < 2.6f) {
 				return item;
 			}
 		}

@@ -5,8 +5,8 @@ using UnityEngine;
 /// the camera.
 /// </summary>
 public class CameraShake : MonoBehaviour {
-	public float shakeScale = 0.02f;
-	public float decay = 8f;
+	public float shakeScale = 0.01f;
+	public float decay = 16f;
 
 	private float shakeValue;
 	private Vector3 restPosition;

@@ -286,12 +286,12 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>To every script on both objects; a pair whose object went inactive or was destroyed is dropped.</summary>
 		/// <summary>Forgets the pairs of objects that went inactive, so they enter again when back.</summary>
 		internal static void DropInactive() {
 			contacts.RemoveWhere(p => !Alive(p));
 		}
 
+		/// <summary>To every script on both objects; a pair whose object went inactive or was destroyed is dropped.</summary>
 		static void Send((Collider2D a, Collider2D b) c, string message) {
 			if (Alive(c)) {
 				SendTo(c.a, c.b, message);
