@@ -90,14 +90,6 @@ namespace DG.Tweening {
 			return -1f;
 		}
 
-		internal void Complete() {
-			if (done || killed) return;
-			if (!started) { started = true; from = get(); if (prepareEnd != null) to = prepareEnd(from); }
-			if (loops > 0) leg = loops - 1;
-			Apply(1f);
-			Finish();
-		}
-
 		void Apply(float t) {
 			bool back = loopType == LoopType.Yoyo && leg % 2 == 1;
 			float p = back ? 1f - t : t;
@@ -184,13 +176,12 @@ namespace DG.Tweening {
 				v => target.localRotation = Quaternion.Euler(v.x, v.y, v.z), endValue, duration, shortest));
 		}
 
-		// Kills the transform's running tweens; with complete they jump to their end first.
-		public static int DOKill(this Transform target, bool complete = false) {
+		// Kills the transform's running tweens, without OnComplete.
+		public static int DOKill(this Transform target) {
 			int count = 0;
 			foreach (Tween t in TweenRunner.Running()) {
 				Tweener tw = t as Tweener;
 				if (tw == null || tw.done || tw.killed || tw.nested || !ReferenceEquals(tw.target, target)) continue;
-				if (complete) tw.Complete();
 				tw.Kill();
 				count++;
 			}

@@ -47,13 +47,12 @@ namespace UnityEngine {
 
 	/// <summary>Mouse button 0, fed by EngineHost.Press/Release.</summary>
 	public static class Input {
-		static bool down, up, held;
+		static bool down, up;
 		static readonly List<KeyValuePair<Vector2, bool>> queue = new List<KeyValuePair<Vector2, bool>>();
 
 		public static Vector3 mousePosition { get; private set; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
 
 		internal static void Queue(Vector2 point, bool press) { queue.Add(new KeyValuePair<Vector2, bool>(point, press)); }
 
@@ -61,10 +60,9 @@ namespace UnityEngine {
 			foreach (KeyValuePair<Vector2, bool> e in queue) {
 				mousePosition = new Vector3(e.Key.x, e.Key.y, 0f);
 				if (e.Value) {
-					down = held = true;
+					down = true;
 				} else {
 					up = true;
-					held = false;
 				}
 			}
 			queue.Clear();
@@ -74,7 +72,7 @@ namespace UnityEngine {
 
 		internal static void Reset() {
 			queue.Clear();
-			down = up = held = false;
+			down = up = false;
 			mousePosition = Vector3.zero;
 		}
 	}
@@ -133,7 +131,7 @@ namespace UnityEngine {
 
 	/// <summary>
 	/// Strings kept in "PlayerPrefs.txt" under Application.persistentDataPath, one escaped "key=value" a
-	/// line; read when first used after the path changed, written by Save (and by DeleteAll).
+	/// line; read when first used after the path changed, written by Save.
 	/// </summary>
 	public static class PlayerPrefs {
 		static Dictionary<string, string> values;
@@ -169,11 +167,6 @@ namespace UnityEngine {
 
 		public static void SetString(string key, string value) { Values[key] = value; }
 		public static void DeleteKey(string key) { Values.Remove(key); }
-
-		public static void DeleteAll() {
-			Values.Clear();
-			Save();
-		}
 
 		public static void Save() {
 			Dictionary<string, string> v = Values;
@@ -216,10 +209,8 @@ namespace UnityEngine {
 	/// <summary>Remembers what it played in <see cref="played"/>; a disabled or inactive source plays nothing.</summary>
 	public class AudioSource : Behaviour {
 		public float volume { get; set; } = 1f;
-		public AudioClip clip { get; set; }
 		[NonSerialized] public List<AudioClip> played = new List<AudioClip>();
 
-		public void Play() { Record(clip); }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { Record(clip); }
 
 		void Record(AudioClip c) {
@@ -238,12 +229,6 @@ namespace UnityEngine {
 	/// <summary>Playing from the start (as if it played on awake) until stopped.</summary>
 	public class ParticleSystem : Component {
 		public bool isPlaying { get; private set; } = true;
-
-		public void Play() {
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) {
-				p.isPlaying = true;
-			}
-		}
 
 		public void Stop(bool withChildren = true) {
 			if (!withChildren) {

@@ -53,7 +53,6 @@ public class ISN_Result {
 	public ISN_Result(bool success) { succeeded = success; }
 
 	public bool IsSucceeded { get { return succeeded; } }
-	public bool IsFailed { get { return !succeeded; } }
 }
 
 public class ISN_AcheivmentProgressResult : ISN_Result {
