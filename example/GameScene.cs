@@ -66,8 +66,11 @@ public class GameScene {
 		return body;
 	}
 
-	static GameObject Effect (string name) {
-		GameObject effect = Make (name);
+	/// <summary>
+	/// An effect prefab: active, so its copies are, under the scene's inactive holder of prefabs.
+	/// </summary>
+	static GameObject Effect (string name, Transform prefabs) {
+		GameObject effect = Make (name, prefabs);
 		effect.tag = "Effect";
 		effect.AddComponent<ParticleSystem> ();
 		return effect;
@@ -209,9 +212,10 @@ public class GameScene {
 		debugPanel.SetActive (false);
 
 		// Effects.
-		GameObject explosion = Effect ("Explosion");
-		GameObject hitGround = Effect ("HitGround");
-		GameObject pickupEffect = Effect ("PickupEffect");
+		Transform prefabs = Make ("Prefabs").transform;
+		GameObject explosion = Effect ("Explosion", prefabs);
+		GameObject hitGround = Effect ("HitGround", prefabs);
+		GameObject pickupEffect = Effect ("PickupEffect", prefabs);
 
 		// The pools: enemies on the pool object, bullets on its child.
 		poolObject.AddComponent<SpawnPool> ();
@@ -239,7 +243,7 @@ public class GameScene {
 		levels.specialWave = Levels (5f, 6f, 7f, 8f, 9f, 10f);
 		levels.scoreToCoin = Levels (10f, 9f, 8f, 7f, 6f, 5f);
 		levels.comboToCoin = Levels (10f, 9f, 8f, 7f, 6f, 5f);
-		levels.damage = Levels (1f, 1.5f, 2f, 2.5f, 3f, 4f);
+		levels.damage = Levels (1f, 2f, 3f, 4f, 5f, 6f);
 		levels.boosters = Levels (2f, 3f, 4f, 5f, 6f, 7f);
 		levels.coinRainTime = Levels (5f, 6f, 7f, 8f, 9f, 10f);
 		levels.coinRainAmount = Levels (1f, 1.2f, 1.4f, 1.6f, 1.8f, 2f);
@@ -301,18 +305,23 @@ public class GameScene {
 		spawner.smallBossSpawnDefine.dropItemsDefine = Drops (1, 1, 0, 2, 0, 1);
 		spawner.miniSpawnDefine = Spawn (Enemy ("MiniEnemy", 1, poolManager, cameraShake, explosion), 1f, 2f, 1, 1.5f, 10);
 		spawner.miniSpawnDefine.dropItemsDefine = Drops (0, 0, 0, 1, 0, 0);
+		// The special waves' count is level 0 of the special-wave table until a round sets it.
 		spawner.oneLineWaveDefine = new EnemySpawner.OneLineWaveDefine ();
+		spawner.oneLineWaveDefine.count = 5;
 		spawner.oneLineWaveDefine.interval = 0.5f;
 		spawner.oneLineWaveDefine.bulletDef = new BulletDefine ();
 		spawner.triangleWaveDefine = new EnemySpawner.TriangleWaveDefine ();
+		spawner.triangleWaveDefine.count = 5;
 		spawner.triangleWaveDefine.lineSpace = 0.4f;
 		spawner.triangleWaveDefine.interval = 0.5f;
 		spawner.triangleWaveDefine.bulletDef = new BulletDefine ();
 		spawner.obliqueWaveDefine = new EnemySpawner.ObliqueWaveDefine ();
+		spawner.obliqueWaveDefine.count = 5;
 		spawner.obliqueWaveDefine.lineSpace = 0.5f;
 		spawner.obliqueWaveDefine.interval = 0.5f;
 		spawner.obliqueWaveDefine.bulletDef = new BulletDefine ();
 		spawner.waveWaveDefine = new EnemySpawner.WaveWaveDefine ();
+		spawner.waveWaveDefine.count = 5;
 		spawner.waveWaveDefine.lineSpace = 0.5f;
 		spawner.waveWaveDefine.interval = 0.5f;
 		spawner.waveWaveDefine.bulletDef = new BulletDefine ();
@@ -346,7 +355,7 @@ public class GameScene {
 		Body (grabber, 0f, true);
 		Circle (grabber, 0.3f, true);
 		GrabberController grabberController = grabber.AddComponent<GrabberController> ();
-		grabberController.appearDisappearEffectPrefab = Effect ("GrabberEffect");
+		grabberController.appearDisappearEffectPrefab = Effect ("GrabberEffect", prefabs);
 		GameObject offset = Make ("Offset", grabber.transform);
 		GameObject eyes = Make ("EyesBase", offset.transform);
 		Make ("Pupil", Make ("EyeLeft", eyes.transform, -0.1f, 0f).transform);

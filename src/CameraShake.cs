@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shakes the camera about its rest position; the shake dies away. A disabled shake does not move
-/// the camera.
+/// Shakes the camera about its rest position; the shake dies away. A disabled shake adds nothing and
+/// does not move the camera.
 /// </summary>
 public class CameraShake : MonoBehaviour {
 	public float shakeScale = 0.01f;
@@ -16,7 +16,9 @@ public class CameraShake : MonoBehaviour {
 	}
 
 	public void AddShakeVaule (float value) {
-		shakeValue += value;
+		if (enabled) {
+			shakeValue += value;
+		}
 	}
 
 	void Update () {

@@ -91,8 +91,8 @@ public class DropItemBase : MonoBehaviour
 		return isGrounded;
 	}
 
-	public void SetPickuped() {
-		pickuped = true;
+	public void SetPickuped(bool value = true) {
+		pickuped = value;
 	}
 
 	public bool CanPickup() {

@@ -426,6 +426,8 @@ public class EnemySpawner : MonoBehaviour
 
 		float upBound = upSpawnPoint.y;
 		float downBound = SpawnPointAtIndex(dir,0).y;
+		// The line space flips during the wave; the define gets it back at the end.
+		float lineSpace = def.lineSpace;
 
 		int times = 0;
 		int counter = 0;
@@ -440,9 +442,6 @@ public class EnemySpawner : MonoBehaviour
 			{
 				if (counter == def.flipCount)
 				{
-					// This flips the sign on the shared define object, so the next triangle or
-					// mini wave that uses the same define starts with the line space it was left
-					// with here.
 					def.lineSpace = -def.lineSpace;
 					counter = 0;
 					flipX++;
@@ -513,6 +512,7 @@ public class EnemySpawner : MonoBehaviour
 			upSpawnPoint.y += def.lineSpace;
 			downSpawnPoint.y -= def.lineSpace;
 		}
+		def.lineSpace = lineSpace;
 	}
 
 	public void SpawnTriangleWave(Transform prefab,EnemyController.MoveDirection dir,

@@ -218,6 +218,7 @@ public class PlayTests {
 		EngineHost.Seconds (0.5f);
 		Assert.Equal (10, gm.pickupCoin);
 		Assert.True (coin == null);
+		Assert.NotNull (Active ("Effect", "PickupEffect"));
 		Assert.Equal (10, gm.bulletNumber);
 
 		DropItemBase bigBullet = Item (scene.powerUpPrefabs ["BigBullet"], -2f);
@@ -289,10 +290,14 @@ public class PlayTests {
 		Assert.Equal (9, gm.bulletNumber);
 		Assert.Equal (1, scene.bulletPool.GetSpawnedCount ());
 
+		// The round ends during a piercing power-up.
+		gm.IncBulletPiercing (1);
 		EndRound (scene, 30, 2, 0);
 		scene.uiController.OnPlayAgainButtonClick ();
 		Assert.False (Panel (scene));
 		Assert.Equal (0, gm.score);
+		Assert.Equal ("0", scene.uiController.scoreLabel.text);
+		Assert.False (scene.uiController.bulletPiercingIndicator.activeSelf);
 		Assert.Equal (10, gm.bulletNumber);
 		Assert.True (scene.enemySpawner.isEnabled);
 		TestScene.NoErrors ();
@@ -372,6 +377,16 @@ public class PlayTests {
 		Assert.False (waiting.gameObject.activeSelf);
 		Assert.Equal (0, hurt.GetComponent<tk2dSprite> ().spriteId);
 		Assert.True (hurt.gameObject.activeSelf);
+
+		// Killed moving and injured, a gold enemy comes back from the pool still and unhurt.
+		EnemyController gold = Still (scene, spawner.goldSpawnDefine, 0f, 2f);
+		EngineHost.Frame ();
+		gold.StartMove ();
+		Assert.False (gold.Damage (Bullet (scene, 0)));
+		Assert.True (gold.Damage (Bullet (scene, 0)));
+		Assert.Same (gold, Still (scene, spawner.goldSpawnDefine, 0f, 2f));
+		Assert.Equal (0, gold.GetComponent<tk2dSprite> ().spriteId);
+		Assert.Equal (Vector2.zero, gold.rigidbody2D.velocity);
 		TestScene.NoErrors ();
 	}
 
