@@ -50,7 +50,7 @@ public class DropItemBase : MonoBehaviour
 			} else {
 				// if BoxCollider2D
 				BoxCollider2D box = collider2D as BoxCollider2D;
-				checkRadius = box.size.x;
+				checkRadius = box.size.x / 2;
 			}
 			
 			// Casts 0.05 units down from the collider's bottom edge.

@@ -275,8 +275,9 @@ public class GameOverPanelController : MonoBehaviour
 	void DoPunchAnimator (GameObject go, Sequence seq, float time, AudioClip completedAudioClip = null)
 	{
 		if (go) {
-			// Auto-kill is off so the tweener stays valid once appended to a sequence.
-			Tweener tweener = go.transform.DOScale (Vector3.one, time).SetUpdate (true).SetAutoKill (false).SetEase (Ease.OutBounce);
+			// Auto-kill is off so the tweener stays valid once appended to a sequence; one that plays
+			// on its own is killed when it completes.
+			Tweener tweener = go.transform.DOScale (Vector3.one, time).SetUpdate (true).SetAutoKill (seq == null).SetEase (Ease.OutBounce);
 			if (completedAudioClip) {
 				tweener.OnComplete (() => {
 					NGUITools.PlaySound (completedAudioClip);

@@ -232,6 +232,7 @@ public class GrabberController : MonoBehaviour
 
 	public void PickingUpAnim ()
 	{
+		offsetObject.DOKill ();
 		offsetObject.localScale = Vector3.one;
 
 		float scale = pickupAnimScale;

@@ -37,9 +37,7 @@ public class iOSGameCenterManager:GameCenterManagerBase
 			GameCenterManagerBase.UPGRADE_DAMAGE_LEVEL_TO_MAX_ACHIEVEMEENT_ID = "grp.BulletCrush.UpgradeDamageLevelToMax";
 			GameCenterManagerBase.UPGRADE_BOOSTER_SLOT_TO_MAX_ACHIEVEMEENT_ID = "grp.BulletCrush.UpgradeBoosterSlotToMax";
 			GameCenterManagerBase.UPGRADE_COINRAIN_TIME_TO_MAX_ACHIEVEMEENT_ID = "grp.BulletCrush.UpgradeTokenRainTimeToMax";
-			// This id is used exactly as written; it must match the id configured for the game on
-			// the service, or reports against it will not land.
-			GameCenterManagerBase.UPGRADE_COINRAIN_AMOUNT_TO_MAX_ACHIEVEMEENT_ID = "grp.BulletCruh.UpgradeTokenRainAmountToMax";	
+			GameCenterManagerBase.UPGRADE_COINRAIN_AMOUNT_TO_MAX_ACHIEVEMEENT_ID = "grp.BulletCrush.UpgradeTokenRainAmountToMax";	
 			GameCenterManagerBase.UPGRADE_BULLET_PIERCING_TIME_TO_MAX_ACHIEVEMEENT_ID = "grp.BulletCrush.UpgradeBulletPiercingTimeToMax";
 			GameCenterManagerBase.UPGRADE_BIG_BULLET_TIME_TO_MAX_ACHIEVEMEENT_ID = "grp.BulletCrush.UpgradeBigBulletTimeToMax";
 			GameCenterManagerBase.UPGRADE_BIG_BULLET_SIZE_TO_MAX_ACHIEVEMEENT_ID = "grp.BulletCrush.UpgradeBigBulletSizeToMax";

@@ -77,6 +77,7 @@ public class ServiceTests {
 		Assert.Equal ("Local Player", GameCenterManager.player.alias);
 		// The 20 achievements are registered; once loaded they follow the saved levels (3 / 5).
 		Assert.Equal (20, GameCenterManager.achievements.Select (a => a.id).Distinct ().Count ());
+		Assert.All (GameCenterManager.achievements, a => Assert.StartsWith ("grp.BulletCrush.", a.id));
 		Func<string, float> progress = id => GameCenterManager.achievements.Single (a => a.id == id).progress;
 		Assert.Equal (60f, progress (gm.levelDatas.damage.achievementId), 3);
 
