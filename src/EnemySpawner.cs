@@ -244,7 +244,7 @@ public class EnemySpawner : MonoBehaviour
 
 		/* Spawn enemy from pool, add into the child of enemyPool. Spawn
 		 * automatically activates enemy. */
-		GameObject enemyObject = enemyPool.Spawn(prefab.transform,spawnPoint,Quaternion.identity).gameObject;
+		GameObject enemyObject = enemyPool.Spawn(prefab,spawnPoint,Quaternion.identity).gameObject;
 		// The game object is activated again and its position is set after Spawn, so the z from
 		// NormalizeSpawnPointZOrder replaces the plain spawn point.
 		enemyObject.SetActive(true);

@@ -68,36 +68,36 @@ public class GameOverPanelController : MonoBehaviour
 		}
 
 		if (score) {
-			scoreValue = (UILabel)score.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
-			scoreAddCoinValue = (UILabel)score.transform.Find ("CoinValue").gameObject.GetComponent<UILabel> ();
+			scoreValue = score.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
+			scoreAddCoinValue = score.transform.Find ("CoinValue").gameObject.GetComponent<UILabel> ();
 			newRecordSprite = score.transform.Find ("New Record").gameObject;
 		}
 
 		if (combo) {
-			comboValue = (UILabel)combo.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
-			comboAddCoinValue = (UILabel)combo.transform.Find ("CoinValue").gameObject.GetComponent<UILabel> ();
+			comboValue = combo.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
+			comboAddCoinValue = combo.transform.Find ("CoinValue").gameObject.GetComponent<UILabel> ();
 		}
 
 		if (highestScore) {
-			oldHighestScoreValue = (UILabel)highestScore.transform.Find ("OldValue").gameObject.GetComponent<UILabel> ();
-			newHighestScoreValue = (UILabel)highestScore.transform.Find ("NewValue").gameObject.GetComponent<UILabel> ();
+			oldHighestScoreValue = highestScore.transform.Find ("OldValue").gameObject.GetComponent<UILabel> ();
+			newHighestScoreValue = highestScore.transform.Find ("NewValue").gameObject.GetComponent<UILabel> ();
 		}
 
 		if (maxCombo) {
-			oldMaxComboValue = (UILabel)maxCombo.transform.Find ("OldValue").gameObject.GetComponent<UILabel> ();
-			newMaxComboValue = (UILabel)maxCombo.transform.Find ("NewValue").gameObject.GetComponent<UILabel> ();
+			oldMaxComboValue = maxCombo.transform.Find ("OldValue").gameObject.GetComponent<UILabel> ();
+			newMaxComboValue = maxCombo.transform.Find ("NewValue").gameObject.GetComponent<UILabel> ();
 		}
 
 		if (pickUpCoin) {
-			pickUpCoinValue = (UILabel)pickUpCoin.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
+			pickUpCoinValue = pickUpCoin.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
 		}
 
 		if (totalEarendCoin) {
-			totalEarendCoinValue = (UILabel)totalEarendCoin.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
+			totalEarendCoinValue = totalEarendCoin.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
 		}
 
 		if (continueButton) {
-			continueUseCoinValue = (UILabel)continueButton.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
+			continueUseCoinValue = continueButton.transform.Find ("Value").gameObject.GetComponent<UILabel> ();
 		}
 
 	}
@@ -249,7 +249,7 @@ public class GameOverPanelController : MonoBehaviour
 
 		DoAnimatorWithValueCoin (score, mSeq, aniTime1);
 		if (isNewHighScore) {
-			DoPunchAnimator (newRecordSprite.gameObject, mSeq, aniTime2);
+			DoPunchAnimator (newRecordSprite, mSeq, aniTime2);
 		}
 
 		DoAnimatorWithHighestValue (highestScore, mSeq, aniTime1, isNewHighScore);
@@ -298,10 +298,10 @@ public class GameOverPanelController : MonoBehaviour
 
 	void OnEnable ()
 	{
-		// The result is a height, not a ratio. It keeps the screen's aspect at the texture's
-		// width: 720 wide on a 1080x1920 screen gives 1280.
-		float aspectRatio = (float)screenshotTexture.width / (float)Screen.width * Screen.height;
-		screenshotTexture.height = (int)(aspectRatio);
+		// Keeps the screen's aspect at the texture's width: 720 wide on a 1080x1920 screen gives
+		// 1280.
+		float height = (float)screenshotTexture.width / Screen.width * Screen.height;
+		screenshotTexture.height = (int)height;
 	}
 
 }
