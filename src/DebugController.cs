@@ -11,10 +11,6 @@ public class DebugController : MonoBehaviour {
 	public EffetiveItemController effetiveItemPrefab;
 	public GrabberController grabber;
 
-	public DebugController() {
-
-	}
-
 	public void testLineEnemy() {
 		if (enemySpawner) {
 			enemySpawner.SpawnOneLineWave(enemySpawner.oneLineWaveDefine, null);

@@ -79,7 +79,6 @@ public class DropItemBase : MonoBehaviour
 		// Total life is lifeTime. With the defaults that is 8 s of waiting plus 2 s of blinking.
 		// If blankTime is at least lifeTime, blinking starts at once.
 		yield return new WaitForSeconds(lifeTime - blankTime);
-		BlinkGameObject blink = gameObject.GetComponent<BlinkGameObject>();
 		StartCoroutine(Blink());
 	}
 

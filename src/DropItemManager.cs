@@ -207,7 +207,7 @@ public class DropItemManager : MonoBehaviour
 								
 								// Recomputed each drop so a moved or resized rain area takes
 								// effect at once.
-								Rect coinRainRangRect = new Rect ();
+								coinRainRangRect = new Rect ();
 								
 								BoxCollider2D box = coinRainRangObject.GetComponent<BoxCollider2D> ();
 								

@@ -256,7 +256,6 @@ public class EnemySpawner : MonoBehaviour
 		// Pooled instances keep state from their last use, so every field the waves depend on is
 		// set again here.
 		enemy.Reset();
-		EnemyController preFabController = prefab.GetComponent<EnemyController> ();
 		enemy.isDied = false;
 		SetupBulletDefine(enemy,define.bulletDefine);
 		enemy.moveSpeed = define.moveSpeed;
@@ -429,7 +428,6 @@ public class EnemySpawner : MonoBehaviour
 		// The line space flips during the wave; the define gets it back at the end.
 		float lineSpace = def.lineSpace;
 
-		int times = 0;
 		int counter = 0;
 		bool flip = true;
 		int flipX = 0;
@@ -564,11 +562,6 @@ public class EnemySpawner : MonoBehaviour
 
 	public void SpawnObliqueWave(Transform prefab,EnemyController.MoveDirection dir,ObliqueWaveDefine def,DropItemDefine dropItemDefine = null)
 	{
-		/* up bound is in the index 0 spawn point */
-		float upBound = SpawnPointAtIndex(dir,0).y;
-		/* down bound is in the index 4 spawn point */
-		float downBound =SpawnPointAtIndex(dir,4).y;
-
 		Vector3 spawnPoint;
 		float boundToStopLine = 0;
 		switch (def.type)

@@ -144,8 +144,7 @@ public class GameManager : MonoBehaviour {
 	/// level 5 or above gives 1.
 	/// </summary>
 	float getLevelAchievementPercent(LevelData levelData) {
-		var percent = 0f;
-		percent = (levelData.level) / 5f;
+		var percent = levelData.level / 5f;
 		if (percent >= 1f) 
 			percent = 1f;
 
