@@ -47,9 +47,9 @@ public class DebugController : MonoBehaviour {
 		if (uiRoot) {
 			// Children are found by name, so renaming one makes Find return null and this line
 			// throw.
-			UIToggle c = uiRoot.transform.Find("ShowDebugCheckBox").gameObject.GetComponent<UIToggle>();
+			UIToggle toggle = uiRoot.transform.Find("ShowDebugCheckBox").gameObject.GetComponent<UIToggle>();
 			GameObject obj = uiRoot.transform.Find("DebugPanel").gameObject;
-			obj.SetActive(c.value);
+			obj.SetActive(toggle.value);
 		}
 	}
 
@@ -74,12 +74,12 @@ public class DebugController : MonoBehaviour {
 	public void NewGrabber() {
 		GameObject obj = Instantiate(effetiveItemPrefab.gameObject) as GameObject;
 		if (obj) {
-			Camera UICamera = GameManager.Instance.uiController.uiCamera;
+			Camera uiCamera = GameManager.Instance.uiController.uiCamera;
 
 			// Maps this object's world position through screen space into the UI camera, then
 			// zeroes local z so it sits on the UI plane.
 			Vector3 pos = Camera.main.WorldToScreenPoint(transform.position);
-			obj.transform.position = UICamera.ScreenToWorldPoint(pos);
+			obj.transform.position = uiCamera.ScreenToWorldPoint(pos);
 
 			pos = obj.transform.localPosition;
 			pos.z = 0.0f;

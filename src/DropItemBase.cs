@@ -161,10 +161,10 @@ public class DropItemBase : MonoBehaviour
 		if (effetiveItemPrefab) {
 			GameObject obj = Instantiate(effetiveItemPrefab.gameObject) as GameObject;
 			if (obj) {
-				Camera UICamera = GameManager.Instance.uiController.uiCamera;
+				Camera uiCamera = GameManager.Instance.uiController.uiCamera;
 
 				Vector3 pos = Camera.main.WorldToScreenPoint(transform.position);
-				obj.transform.position = UICamera.ScreenToWorldPoint(pos);
+				obj.transform.position = uiCamera.ScreenToWorldPoint(pos);
 				
 				pos = obj.transform.localPosition;
 				pos.z = 0.0f;

@@ -191,12 +191,12 @@ public class GameOverPanelController : MonoBehaviour
 		pickUpCoinValue.text = string.Format ("{0:N0}", GameManager.Instance.pickupCoin);
 
 		// When doubling is on, the label reads "150 x2 = 300" for a total of 150.
-		int totalEarendCoin = GameManager.Instance.pickupCoin + scoreToCoin + comboToCoin;
+		int totalCoin = GameManager.Instance.pickupCoin + scoreToCoin + comboToCoin;
 		if (GameManager.Instance.gameData.isCoinDouble) {
-			int coinDoued = totalEarendCoin * 2;
-			totalEarendCoinValue.text = string.Format ("{0:N0}", totalEarendCoin) + " x2 = " + string.Format ("{0:N0}", coinDoued);
+			int coinDoubled = totalCoin * 2;
+			totalEarendCoinValue.text = string.Format ("{0:N0}", totalCoin) + " x2 = " + string.Format ("{0:N0}", coinDoubled);
 		} else {
-			totalEarendCoinValue.text = string.Format ("{0:N0}", totalEarendCoin);
+			totalEarendCoinValue.text = string.Format ("{0:N0}", totalCoin);
 		}
 		// Strictly greater, so equalling the record does not count as new. This is evaluated
 		// before saveRoundData runs.

@@ -61,8 +61,8 @@ public class GameSceneController : MonoBehaviour
 	void ResetDropItems ()
 	{
 		GameManager.Instance.dropItemManager.DisableCoinRain ();
-		GameObject[] itemPrefabs = GameObject.FindGameObjectsWithTag ("DropItem");
-		foreach (GameObject go in itemPrefabs) {
+		GameObject[] gos = GameObject.FindGameObjectsWithTag ("DropItem");
+		foreach (GameObject go in gos) {
 			if (go.activeSelf) {
 				// Drop items are destroyed rather than returned to a pool.
 				Destroy (go);
@@ -72,8 +72,8 @@ public class GameSceneController : MonoBehaviour
 
 	void ResetEffects ()
 	{
-		GameObject[] effectPrefabs = GameObject.FindGameObjectsWithTag ("Effect");
-		foreach (GameObject go in effectPrefabs) {
+		GameObject[] gos = GameObject.FindGameObjectsWithTag ("Effect");
+		foreach (GameObject go in gos) {
 			if (go.activeSelf) {
 				ParticleSystem eff = go.GetComponent<ParticleSystem>();
 				if (eff) {
@@ -171,17 +171,17 @@ public class GameSceneController : MonoBehaviour
 					Camera.main.ScreenToWorldPoint (Input.mousePosition);
 					Collider2D collider = Physics2D.OverlapCircle (mousePosition, dropItemClickRadius, dropItemClickRaycastLayerMask);
 					if (collider) {
-						DropItemBase d = collider.gameObject.GetComponent<DropItemBase> ();
-						if (d == currentClickItem) {
-							bool canPickupItem = d.CanPickup ();
+						DropItemBase dropItem = collider.gameObject.GetComponent<DropItemBase> ();
+						if (dropItem == currentClickItem) {
+							bool canPickupItem = dropItem.CanPickup ();
 							// Time items need a free booster slot, or the slot-full notice is
 							// shown instead.
-							if (canPickupItem && d.isTimeItem && IsSlotFull()) {
+							if (canPickupItem && dropItem.isTimeItem && IsSlotFull()) {
 								canPickupItem = false;
 								GameManager.Instance.uiController.showSlotFull();
 							}
 							if (canPickupItem) {
-								d.DoPickup ();
+								dropItem.DoPickup ();
 								showPickupEffect (mousePosition);
 
 							}
