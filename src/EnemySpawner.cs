@@ -277,7 +277,7 @@ public class EnemySpawner : MonoBehaviour
 		}
 		else
 		{
-			enemyObject.transform.localScale = new Vector3(1,1,1);
+			enemyObject.transform.localScale = Vector3.one;
 			ParticleSystem [] particles = enemyObject.GetComponentsInChildren<ParticleSystem>();
 			foreach (ParticleSystem sys in particles)
 			{
@@ -654,7 +654,7 @@ public class EnemySpawner : MonoBehaviour
 	public void Despawn(GameObject instance)
 	{
 		// The left-facing flip is undone before the instance goes back to the pool.
-		instance.transform.localScale = new Vector3(1,1,1);
+		instance.transform.localScale = Vector3.one;
 		enemyPool.Despawn(instance.transform);
 	}
 

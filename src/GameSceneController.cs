@@ -23,10 +23,9 @@ public class GameSceneController : MonoBehaviour
 	public float dropItemClickRadius = 0.2f;
 
 	/// <summary>
-	/// Layer 2 is Unity's Ignore Raycast layer. Start replaces this mask with the DropItem layer
-	/// alone.
+	/// Start replaces this mask with the DropItem layer alone.
 	/// </summary>
-	LayerMask dropItemClickRaycastLayerMask = ~(1 << 2);
+	LayerMask dropItemClickRaycastLayerMask = Physics2D.DefaultRaycastLayers;
 
 	void Start ()
 	{
