@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnionAssets.FLE;
-using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Platform adapter for the iOS Game Center plugin; the base class holds the shared leaderboard and

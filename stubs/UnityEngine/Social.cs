@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): a local Social platform (user, scores, achievements) and the UnityEngine.UI namespace. Not Unity's code.
+// Stand-in for the Unity engine (UnityEngine): a local Social platform (user, scores, achievements). Not Unity's code.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -66,12 +66,5 @@ namespace UnityEngine {
 				Debug.Log("  " + p.Key + ": " + p.Value + "%");
 			}
 		}
-	}
-}
-
-namespace UnityEngine.UI {
-	/// <summary>Only here so that the namespace exists; a minimal text element.</summary>
-	public class Text : Behaviour {
-		public string text = "";
 	}
 }
