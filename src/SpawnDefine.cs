@@ -7,7 +7,7 @@ using UnityEngine;
 public class BulletDefine
 {
 		/// <summary>
-		/// Presumably bullet counts; min and max are separate fields, so min should not exceed max.
+		/// The fewest and the most bullets a killed enemy bursts into; min should not exceed max.
 		/// </summary>
 		public int min = 2;
 	
